@@ -41,7 +41,7 @@ public class EnemyHuman : Enemy
         // the swap to show.
         mats = meshToRematerial.materials;
 
-        if (color == AttackColor.red)
+        if (color == AttackColor.Red)
         {
             mats[indexOfMaterialToSwap] = materialRed;
             meshToRematerial.materials = mats;
@@ -55,7 +55,7 @@ public class EnemyHuman : Enemy
         // The split pieces get the same colour so the burst matches the living model.
         for (int i = 0; i < splitMeshesToMaterial.Length; i++)
         {
-            if (color == AttackColor.red)
+            if (color == AttackColor.Red)
             {
                 splitMeshesToMaterial[i].RematerialWithMaterial(materialRed);
             }

@@ -390,7 +390,7 @@ public class Player : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if(GameManager.Instance.gameState == GameManager.GameState.mainMenu || GameManager.Instance.gameState == GameManager.GameState.preGame ||
+		if(GameManager.Instance.gameState == GameManager.GameState.demo || GameManager.Instance.gameState == GameManager.GameState.preGame ||
 		GameManager.Instance.gameState == GameManager.GameState.cinematic || GameManager.Instance.gameState == GameManager.GameState.gameOver)
 		return;
 

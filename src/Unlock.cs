@@ -23,12 +23,17 @@ public class Unlock {
     public Material costumeMaterial;
 
     /// <summary>
-    /// Always marks this unlock as unlocked and still returns Locked.
+    /// Reads the status stored by SetUnlockStatus and sets unlocked from it. A costume that starts
+    /// unlocked counts as unlocked and seen while nothing is stored.
     /// </summary>
     public UnlockStatus CheckUnlockStatus () {
-        this.unlocked = true;
+        UnlockStatus status = (UnlockStatus)PlayerPrefs.GetInt(this.unlockID + ":Status");
+        if (startsUnlocked && !PlayerPrefs.HasKey(this.unlockID + ":Status")) {
+            status = UnlockStatus.Unlocked_Seen;
+        }
+        this.unlocked = status != UnlockStatus.NotUnlocked;
 
-        return UnlockStatus.Locked;
+        return status;
     }
 
     public void SetUnlockStatus(UnlockStatus status) {

@@ -1,0 +1,5 @@
+public enum SplitType
+{
+	Horizontal,
+	Vertical
+}
