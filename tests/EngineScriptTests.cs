@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using TMPro;
+using DG.Tweening;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 16 and 18: the scripts that a scene author or another script calls.</summary>
+/// <summary>Jobs 16, 17 and 18: the scripts that a scene author or another script calls.</summary>
 public class EngineScriptTests
 {
     [Fact]
@@ -56,5 +57,30 @@ public class EngineScriptTests
         Assert.True(parent.activeSelf);
         Assert.False(children[0].activeSelf);
         Assert.False(children[1].activeSelf);
+    }
+
+    [Fact]
+    public void DoorClosesAndOpensInTurnUntilKilled()
+    {
+        var door = new GameObject("Door", typeof(Door)).GetComponent<Door>();
+        door.startPositionX = 0;
+        door.endPositionX = 4;
+        door.transform.localPosition = new Vector3(2, 0, 0);
+        door.StartAnimation(0.5f);
+
+        // close after 0.5 s, open 0.5 s later, close 1.5 s after that, each slide 0.25 s long
+        float[] at = { 0.4f, 0.8f, 1.0f, 1.6f, 3.0f, 3.4f, 4.1f };
+        float[] x = { 2, 0, 0, 4, 4, 0, 4 };
+        float now = 0;
+        for (int i = 0; i < at.Length; i++)
+        {
+            Engine.Run(at[i] - now);
+            now = at[i];
+            Assert.Equal(x[i], door.transform.localPosition.x, 2);
+        }
+
+        door.trans.DOKill();
+        Engine.Run(3);
+        Assert.Equal(4, door.transform.localPosition.x, 2);
     }
 }
