@@ -115,6 +115,8 @@ public class GameManager : MonoBehaviour {
             UIManager.Instance.UpdateHighscore();
 
             UnlockManager.Instance.GameFinished();
+
+            StartCoroutine(NativeShare.Instance.TakeScreenShot(delayBeforeEndingModal));
         }
 
         gameState = GameState.gameOver;

@@ -79,10 +79,13 @@ public class NativeShare : MonoBehaviour
 
 	public void HideScreenshot(float delay)
 	{
+		uiParent.DOScale(0f, 0.5f).SetDelay(delay).OnComplete(DeactivateScreenshot);
 	}
 
 	public void DeactivateScreenshot()
 	{
+		uiParent.gameObject.SetActive(false);
+		screenshotUIImage.gameObject.SetActive(false);
 	}
 
 	public void ShareScreenshotWithText(string text)

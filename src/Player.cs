@@ -170,7 +170,7 @@ public class Player : MonoBehaviour
 
 		if(nextEnemy)
 		{
-			if(nextEnemy.attackColor == AttackColor.Blue || nextEnemy.attackColor == AttackColor.None)
+			if(nextEnemy.attackColor == AttackColor.Blue || nextEnemy.attackColor == AttackColor.Red)
 			{
 				CheckInputAgainstNormalEnemy(nextEnemy);
 			}

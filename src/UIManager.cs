@@ -298,10 +298,10 @@ public class UIManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The frame rate is always 60 whatever fps30 holds.
+    /// 30 frames a second when fps30 is set, else 60.
     /// </summary>
     void SetFPS() {
-        Application.targetFrameRate = 60;
+        Application.targetFrameRate = fps30 ? 30 : 60;
     }
 
     IEnumerator ShowAdAfterDelay(float delay) {
