@@ -36,6 +36,7 @@ public class EngineScriptTests
     [Fact]
     public void MeshCombinerMergesChildMeshesAndHidesChildren()
     {
+        Game.Launch();
 
         var parent = new GameObject("Combined", typeof(MeshFilter), typeof(MeshRenderer));
         parent.GetComponent<MeshFilter>().sharedMesh = new Mesh();
@@ -62,6 +63,7 @@ public class EngineScriptTests
     [Fact]
     public void DoorClosesAndOpensInTurnUntilKilled()
     {
+        Game.Launch();
         var door = new GameObject("Door", typeof(Door)).GetComponent<Door>();
         door.startPositionX = 0;
         door.endPositionX = 4;
