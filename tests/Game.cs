@@ -51,6 +51,8 @@ static class Game
         Click("Play");
         for (int i = 0; i < 100 && Manager.gameState != GameManager.GameState.preGame; i++) Wait(0.1f);
         Assert.Equal(GameManager.GameState.preGame, Manager.gameState);
+        // the player is frozen 0.1 s into the tutorial, which would stop a dash started before
+        Wait(0.5f);
     }
 
     /// <summary>Strikes the next enemy with its colour: the gate with both.</summary>
