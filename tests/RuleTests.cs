@@ -238,4 +238,18 @@ public class RuleTests
         Assert.Equal(GameManager.GameState.playing, Game.Manager.gameState);
         Assert.Equal("1", UIManager.Instance.scoreText.text);
     }
+
+    [Fact]
+    public void RunEndsOnTheStartNavWithoutATipOnceBestAndTipsSeenAreHigh()
+    {
+        Game.Launch(null, ("highScore", 30), ("amountOfTipsSeen", 5));
+        Game.StartRun();
+        Assert.False(Game.Manager.tutorialManager.shouldShowTutorial);
+        Game.Strike();
+        Game.Lose();
+        Assert.False(ErrorMessage.Instance.showing);
+        Assert.True(Game.Named("Play").activeInHierarchy);
+        Assert.Equal("1\nkill", UIManager.Instance.endScoreText.text);
+        Assert.Equal(30, PlayerPrefs.GetInt("highScore"));
+    }
 }
