@@ -92,19 +92,10 @@ namespace DG.Tweening
             return tween;
         }
 
-        static Tweener Float(object target, float duration, Func<float> get, Action<float> set, float end)
-        {
-            return DOTween.Add(target, duration, () =>
-            {
-                float from = get();
-                return e => set(from + (end - from) * e);
-            });
-        }
-
-        public static Tweener DOFade(this Material m, float end, float duration) { return Float(m, duration, () => m.color.a, a => { Color c = m.color; c.a = a; m.color = c; }, end); }
-        public static Tweener DOFade(this CanvasGroup g, float end, float duration) { return Float(g, duration, () => g.alpha, a => g.alpha = a, end); }
-        public static Tweener DOFade(this AudioSource s, float end, float duration) { return Float(s, duration, () => s.volume, v => s.volume = v, end); }
-        public static Tweener DOFieldOfView(this Camera c, float end, float duration) { return Float(c, duration, () => c.fieldOfView, f => c.fieldOfView = f, end); }
+        public static Tweener DOFade(this Material m, float end, float duration) { return DOTween.Float(m, duration, () => m.color.a, a => { Color c = m.color; c.a = a; m.color = c; }, end); }
+        public static Tweener DOFade(this CanvasGroup g, float end, float duration) { return DOTween.Float(g, duration, () => g.alpha, a => g.alpha = a, end); }
+        public static Tweener DOFade(this AudioSource s, float end, float duration) { return DOTween.Float(s, duration, () => s.volume, v => s.volume = v, end); }
+        public static Tweener DOFieldOfView(this Camera c, float end, float duration) { return DOTween.Float(c, duration, () => c.fieldOfView, f => c.fieldOfView = f, end); }
 
         /// <summary>Kills the target's tweens without their callbacks.</summary>
         public static int DOKill(this Component target)

@@ -123,13 +123,19 @@ namespace DG.Tweening
             return n;
         }
 
+        /// <summary>Tweens a float read and written through the given calls.</summary>
+        internal static Tweener Float(object target, float duration, Func<float> get, Action<float> set, float end)
+        {
+            return Add(target, duration, () =>
+            {
+                float from = get();
+                return e => set(from + (end - from) * e);
+            });
+        }
+
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return Add(null, duration, () =>
-            {
-                float from = getter();
-                return e => setter(from + (endValue - from) * e);
-            });
+            return Float(null, duration, () => getter(), x => setter(x), endValue);
         }
     }
 }

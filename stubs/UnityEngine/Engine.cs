@@ -107,11 +107,7 @@ namespace UnityEngine
                 messages[key] = method;
             }
             if (method == null) return;
-            try
-            {
-                object result = method.Invoke(mb, null);
-                if (result is IEnumerator routine) mb.StartCoroutine(routine);
-            }
+            try { method.Invoke(mb, null); }
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
 
@@ -134,12 +130,14 @@ namespace UnityEngine
             c.endOfFrame = current is WaitForEndOfFrame;
         }
 
+        static float FrameSeconds { get { return 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60); } }
+
         /// <summary>Runs one frame of 1/targetFrameRate seconds of real time.</summary>
         public static void Frame()
         {
             if (pendingScene != null) LoadPending();
             inFrame = true;
-            Time.Advance(1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60));
+            Time.Advance(FrameSeconds);
             MonoBehaviour[] all = behaviours.ToArray();
             foreach (MonoBehaviour mb in all)
                 if (Live(mb) && !mb.started) { mb.started = true; Send(mb, "Start"); }
@@ -162,7 +160,7 @@ namespace UnityEngine
         /// <summary>Runs frames until the given seconds of real time have passed.</summary>
         public static void Run(float seconds)
         {
-            float frame = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
+            float frame = FrameSeconds;
             for (float t = 0; t < seconds - frame / 2; t += frame) Frame();
         }
 
@@ -198,7 +196,6 @@ namespace UnityEngine
         /// <summary>The int form leaves out max.</summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-        public static float value { get { return (float)rng.NextDouble(); } }
     }
 
     public static class Screen
