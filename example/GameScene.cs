@@ -126,7 +126,6 @@ public static class GameScene
         lights.everything = -1;
         lights.everythingButPlayer = ~(1 << 8);
         lights.mainLightRotationGameplay = new Vector3(50, -30, 0);
-        gm.directionalLight = lights.mainLight.transform;
 
         // camera rig: the rig follows the camera target, the camera itself looks down from it
         var rig = Obj("CameraRig", null, new Vector3(0, 12, -20), typeof(CameraFollow)).GetComponent<CameraFollow>();
@@ -253,7 +252,6 @@ public static class GameScene
         ui.audioOn = new Sprite { name = "audioOn" };
         ui.audioOff = new Sprite { name = "audioOff" };
         ui.fpsButton = Click("Fps", settings, () => ui.ToggleFPS()).gameObject;
-        ui.fpsText = Label("FpsText", ui.fpsButton.transform, "fps");
         Click("DeleteData", settings, () => ui.DeleteData());
         Click("Credits", settings, () => ui.ShowCredits());
         Click("Twitter", settings, () => ui.GoToTwitter());
@@ -266,7 +264,6 @@ public static class GameScene
         Click("CreditsBack", ui.creditsPanel.transform, () => ui.HideCredits());
         ui.purchaseInProgress = Label("PurchaseInProgress", canvas, "purchasing...").gameObject;
         ui.purchaseInProgress.SetActive(false);
-        ui.splash = Ui("Splash", canvas, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
 
         // costume picker
         UIObject picker = Panel("CostumePicker", canvas, shown, below);
@@ -376,8 +373,6 @@ public static class GameScene
         // enemies: a pool of patrolling ninjas and the one gate
         spawn.minX = -6;
         spawn.maxX = 6;
-        spawn.red = new Color(1, 0, 0);
-        spawn.blue = new Color(0, 0, 1);
         var enemies = Obj("Enemies", null, Vector3.zero).transform;
         for (int i = 0; i < 12; i++) spawn.pooledEnemies.Add(Ninja(i, enemies, red, blue, body));
         spawn.environmentalHazard = Gate(enemies);

@@ -28,7 +28,7 @@ public class JobTests
         Game.Launch();
         Game.StartRun();
         Assert.True(Game.Logged("sound: introScream"));
-        Assert.Equal("tap correct color to attack next enemy", TutorialManagerText());
+        Assert.Equal("tap correct color to attack next enemy", Game.Manager.tutorialManager.blueInstructionsText.text);
         Assert.True(Game.Named("BlueButtonText").activeInHierarchy);
 
         float before = Game.Manager.player.trans.position.z;
@@ -48,8 +48,6 @@ public class JobTests
         Assert.Equal("3\nkills", UIManager.Instance.endScoreText.text);
         Assert.True(Game.Named("Play").activeInHierarchy);
     }
-
-    static string TutorialManagerText() { return GameManager.Instance.tutorialManager.blueInstructionsText.text; }
 
     [Fact]
     public void WrongColourOutsideTheTutorialIsBlockedAndKnocksThePlayerBack()
