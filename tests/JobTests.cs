@@ -249,6 +249,33 @@ public class JobTests
     }
 
     [Fact]
+    public void ApprovedPurchaseRemovesAdsAndIsStored()
+    {
+        Game.Launch(null, ("highScore", 10), ("playsUntilAd", 2));
+        Game.StartRun();
+        Game.Strike();
+        Game.Lose();
+        Game.Click("ErrorOk");
+        Game.Wait(1);
+        Assert.Equal("ad in 1 play", UIManager.Instance.playsUntilAdText.text);
+
+        UnityPurchasing.ApproveForTests = true;
+        try { Game.Click("RemoveAds"); }
+        finally { UnityPurchasing.ApproveForTests = false; }
+        Game.Wait(0.5f);
+        Assert.Equal("ads removed", UIManager.Instance.removeAdsButtonText.text);
+        Assert.False(Game.Named("RemoveAds").GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.Equal(1, PlayerPrefs.GetInt("removeAds"));
+        Assert.False(UIManager.Instance.playsUntilAdTextObject.gameObject.activeSelf);
+
+        Game.StartRun();
+        Game.Click("Pause");
+        Game.Click("Restart");
+        Game.Wait(1);
+        Assert.False(Game.Logged("Advertisement.Show"));
+    }
+
+    [Fact]
     public void StoredPurchaseRemovesAdsAndApplePlatformsRestore()
     {
         Game.Launch(null, ("highScore", 10), ("removeAds", 1), ("playsUntilAd", 2));
