@@ -33,6 +33,12 @@ public class NativeShare : MonoBehaviour
 		screenshotName = screenshotName.Replace(".", string.Empty);
 		screenshotName += ".png";
 
+			// Frees the last run's screenshot before the new one replaces it.
+			if(screenshotTexture)
+			{
+				Destroy(screenshotUIImage.sprite);
+				Destroy(screenshotTexture);
+			}
 			screenshotTexture = new Texture2D(Screen.width, Screen.height);
 			screenshotTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 		
@@ -40,7 +46,7 @@ public class NativeShare : MonoBehaviour
 		SaveScreenshot (screenshotName);
 		yield return new WaitForSeconds(delayOnShow);
 		screenshotTexture.Apply();
-		screenshotUIImage.sprite = Sprite.Create(screenshotTexture, new Rect(0f, 0f, screenshotTexture.width, screenshotTexture.width), new Vector2(0.5f, 0.5f));
+		screenshotUIImage.sprite = Sprite.Create(screenshotTexture, new Rect(0f, 0f, screenshotTexture.width, screenshotTexture.height), new Vector2(0.5f, 0.5f));
 		screenshotUIImage.SetAllDirty();
 		screenshotUIImage.gameObject.SetActive(true);
 

@@ -63,7 +63,8 @@ public class PopupMessage : MonoBehaviour {
 
 	private void EndMessage()
 	{
-		gameObject.SetActive(false);
+		// A message queued while this one slid out is already showing and keeps the popup up.
+		gameObject.SetActive(showing);
 		CheckIfShouldShow();
 	}
 

@@ -66,6 +66,11 @@ public class UnlockManager : MonoBehaviour {
     /// </summary>
     bool playerInPosition = false;
     bool strikeThroughShowing = false;
+    /// <summary>
+    /// The swords the player starts with, which a costume without a weapon puts back.
+    /// </summary>
+    GameObject normalLeftSword;
+    GameObject normalRightSword;
 
     public static UnlockManager Instance;
 
@@ -76,6 +81,8 @@ public class UnlockManager : MonoBehaviour {
     void Start () {
         // GetInt returns 0 for a missing key, so a first launch starts on costume 0.
         currentPageNumber = PlayerPrefs.GetInt("CurrentCostume");
+        normalLeftSword = GameManager.Instance.player.leftSword;
+        normalRightSword = GameManager.Instance.player.rightSword;
         ApplyUnlock(currentPageNumber);
     }
 
@@ -512,28 +519,30 @@ public class UnlockManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// A costume without a weapon leaves the current sword in place. A replaced sword is unparented
-    /// and parked far off-screen.
+    /// A costume without a weapon gets the player's starting sword back. A replaced sword is
+    /// unparented and parked far off-screen.
     /// </summary>
     void ApplySword (Unlock unlock) {
         // Unity's object-to-bool test is false for unassigned or destroyed objects.
-        if (unlock.weaponLeft) {
+        GameObject weaponLeft = unlock.weaponLeft ? unlock.weaponLeft : normalLeftSword;
+        GameObject weaponRight = unlock.weaponRight ? unlock.weaponRight : normalRightSword;
+        if (weaponLeft) {
             GameManager.Instance.player.leftSword.transform.parent = null;
             GameManager.Instance.player.leftSword.transform.position = new Vector3(-1000f, -1000f, -1000f);
-            unlock.weaponLeft.transform.parent = GameManager.Instance.player.leftSwordTransform;
-            unlock.weaponLeft.transform.position = GameManager.Instance.player.leftSwordTransform.position;
-            unlock.weaponLeft.transform.rotation = GameManager.Instance.player.leftSwordTransform.rotation;
-            GameManager.Instance.player.leftSword = unlock.weaponLeft;
+            weaponLeft.transform.parent = GameManager.Instance.player.leftSwordTransform;
+            weaponLeft.transform.position = GameManager.Instance.player.leftSwordTransform.position;
+            weaponLeft.transform.rotation = GameManager.Instance.player.leftSwordTransform.rotation;
+            GameManager.Instance.player.leftSword = weaponLeft;
 
             
         }
-        if (unlock.weaponRight) {
+        if (weaponRight) {
             GameManager.Instance.player.rightSword.transform.parent = null;
             GameManager.Instance.player.rightSword.transform.position = new Vector3(-1000f, -1000f, -1000f);
-            unlock.weaponRight.transform.parent = GameManager.Instance.player.rightSwordTransform;
-            unlock.weaponRight.transform.position = GameManager.Instance.player.rightSwordTransform.position;
-            unlock.weaponRight.transform.rotation = GameManager.Instance.player.rightSwordTransform.rotation;
-            GameManager.Instance.player.rightSword = unlock.weaponRight;
+            weaponRight.transform.parent = GameManager.Instance.player.rightSwordTransform;
+            weaponRight.transform.position = GameManager.Instance.player.rightSwordTransform.position;
+            weaponRight.transform.rotation = GameManager.Instance.player.rightSwordTransform.rotation;
+            GameManager.Instance.player.rightSword = weaponRight;
         }
     }
 }

@@ -220,6 +220,15 @@ public class JobTests
         Assert.Equal("blue", UnlockManager.Instance.currentCostumeID);
         Game.Press(KeyCode.U);
         Assert.All(UnlockManager.Instance.unlocks, u => Assert.Equal(UnlockStatus.Unlocked_Seen, u.CheckUnlockStatus()));
+
+        // a previewed costume's own sword goes when Back restores the saved costume without one
+        Game.Click("Costumes");
+        Game.Wait(0.5f);
+        for (int i = 0; i < 3; i++) Game.Click("CostumeRight");
+        Assert.Equal("SwiftSword", Game.Manager.player.leftSword.name);
+        Game.Click("Back");
+        Assert.Equal("Sword", Game.Manager.player.leftSword.name);
+        Assert.Equal(Game.Manager.player.leftSwordTransform, Game.Manager.player.leftSword.transform.parent);
     }
 
     [Fact]
@@ -327,12 +336,21 @@ public class JobTests
         Assert.True(Game.Logged("parse(\"file://" + Path.Combine(data, file) + "\")"));
         Assert.True(Game.Logged("currentActivity.startActivity"));
 
+        // the sprite is the whole screen, and the next run's end frees the last one and its texture
+        Sprite shown = NativeShare.Instance.screenshotUIImage.sprite;
+        Assert.Equal(Screen.height, shown.rect.height);
+
         Game.Click("ErrorOk");
         Game.Wait(1);
         Game.Click("Play");
         Game.Wait(1);
         Assert.False(NativeShare.Instance.uiParent.gameObject.activeSelf);
         Assert.False(NativeShare.Instance.screenshotUIImage.gameObject.activeSelf);
+
+        Game.Strike();
+        Game.Lose();
+        Assert.False(shown || shown.texture);
+        Assert.True(NativeShare.Instance.screenshotUIImage.sprite);
     }
 
     [Fact]

@@ -133,6 +133,24 @@ public class RuleTests
     }
 
     [Fact]
+    public void APopUpQueuedWhileTheLastSlidesOutStillShows()
+    {
+        Game.Launch(null, ("totalKillsBlue", 5), ("totalGamesPlayed", 8));
+        Game.StartRun();
+        Game.Click("Pause");
+        Game.Click("Restart");
+        // the pop-up slides in after 0.5 s, stays 2 s, then slides out for 0.25 s
+        Game.Wait(2.6f);
+        Game.Click("Pause");
+        Game.Click("Restart");
+        Game.Wait(0.6f);
+
+        PopupMessage popup = Game.Find<PopupMessage>();
+        Assert.True(popup.gameObject.activeSelf);
+        Assert.Equal("Loyal Ninja Unlocked!", popup.popUpText.text);
+    }
+
+    [Fact]
     public void UIManagerRaisesALowAdCounterAndWordsCountsAndBest()
     {
         Game.Launch(null, ("playsUntilAd", 1), ("highScore", 1234));

@@ -23,6 +23,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !IsNull(o); }
+        public static void Destroy(Object obj) { obj.destroyed = true; }
         public override bool Equals(object o) { return o is Object u ? this == u : o == null && IsNull(this); }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name; }
