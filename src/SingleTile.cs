@@ -45,7 +45,7 @@ public class SingleTile : MonoBehaviour
 		rb.useGravity = true;
 		// Shrinks to 95% so the falling tile clears its neighbours.
 		trans.localScale = initialScale * 0.95f;
-        rb.AddForceAtPosition (force, new Vector3(0,10,0));
+        rb.AddForceAtPosition (force, trans.position + new Vector3(0,10,0));
 	}
 
 	public void CrackTile()

@@ -487,11 +487,12 @@ public class UIManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// TogglePause is called even when the game is over. A running game is ended with score 0 and
-    /// started again at once.
+    /// Unpauses first when paused. A running game is ended with score 0 and started again at once.
     /// </summary>
     public void RestartGameFromPause() {
-        TogglePause();
+        if (paused) {
+            TogglePause();
+        }
         if (GameManager.Instance.gameState != GameManager.GameState.gameOver) {
             GameManager.Instance.GameOver(0, false);
             PlayButtonHit();
@@ -500,8 +501,7 @@ public class UIManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Return restarts from the keyboard. It also runs when the game is not paused, in which case
-    /// TogglePause pauses it first.
+    /// Return restarts from the keyboard, paused or not.
     /// </summary>
     void Update() {
         if (Input.GetKeyDown(KeyCode.Return)) {

@@ -53,7 +53,7 @@ public class EngineScriptTests
 
         Engine.Frame();
 
-        Assert.Equal(new[] { new Vector3(100, 0, 10), new Vector3(100, 1, 10), new Vector3(100, 0, 20), new Vector3(100, 1, 20) },
+        Assert.Equal(new[] { new Vector3(0, 0, 10), new Vector3(0, 1, 10), new Vector3(0, 0, 20), new Vector3(0, 1, 20) },
             parent.GetComponent<MeshFilter>().mesh.vertices);
         Assert.True(parent.activeSelf);
         Assert.False(children[0].activeSelf);

@@ -198,6 +198,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The inverse of localToWorldMatrix: undoes the position, then the rotation, then the scale.</summary>
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(1 / ls.x, 1 / ls.y, 1 / ls.z))
+                    * Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(lr), Vector3.one) * Matrix4x4.TRS(-lp, Quaternion.identity, Vector3.one);
+                return parentTransform != null ? m * parentTransform.worldToLocalMatrix : m;
+            }
+        }
+
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 q = lp + lr * Vector3.Scale(ls, p);
